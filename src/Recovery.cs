@@ -59,7 +59,7 @@ namespace PanicButton
             }
             error_box.Visibility = Android.Views.ViewStates.Gone;
 
-            string url = Sessions.host + "/recovery?password=" + Sessions.host_pass + "&telefono=" + phone_login.Text;
+            string url = Sessions.host + "/recovery?password=" + Sessions.host_pass + "&telefono=" + Uri.EscapeDataString(phone_login.Text);
 
 
             try

@@ -1,0 +1,6 @@
+namespace PanicButton
+{
+    public class Ajax : ListadoContactos
+    {
+    }
+}
