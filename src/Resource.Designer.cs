@@ -30,13 +30,6 @@ namespace PanicButton {
             public const int file_name = 0x7f080016;
             public const int save_button = 0x7f080017;
             public const int show_contacts_button = 0x7f080018;
-            
-            static Id() {
-                global::Android.Runtime.ResourceIdManager.UpdateIdValues();
-            }
-            
-            private Id() {
-            }
         }
         
         public partial class Layout {
@@ -50,13 +43,6 @@ namespace PanicButton {
             public const int contact = 0x7f0b0007;
             public const int update_user = 0x7f0b0008;
             public const int contact_row = 0x7f0b0009;
-            
-            static Layout() {
-                global::Android.Runtime.ResourceIdManager.UpdateIdValues();
-            }
-            
-            private Layout() {
-            }
         }
         
         public partial class Style {

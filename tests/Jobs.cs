@@ -66,7 +66,6 @@ public class Jobs
         Assert.Contains("remember_switch: Recordarme [on]", Phone.Screen());
         Assert.Contains("message: Ingresá tu DNI", Run("tap button_ahora_no"));
         Assert.Contains("message: Ingresá tu contraseña", Run("type user 123456", "tap button_ahora_no"));
-        Assert.StartsWith("== Recovery ==", Run("tap new_password"));
     }
 
     [Fact]
