@@ -25,7 +25,7 @@ namespace PanicButton
             return view;
         }
 
-        private void Add_Click(object sender, EventArgs e)
+        private async void Add_Click(object sender, EventArgs e)
         {
             var nombre_box = view.FindViewById<EditText>(Resource.Id.nombre);
             var telefono_box = view.FindViewById<EditText>(Resource.Id.telefono);
@@ -50,7 +50,7 @@ namespace PanicButton
 
                 using (var webClient = new WebClient())
                 {
-                    var response = webClient.UploadValues(Sessions.host + "/add_contact", "POST", data);
+                    var response = await webClient.UploadValuesTaskAsync(Sessions.host + "/add_contact", "POST", data);
                     JObject Json = JObject.Parse(Encoding.UTF8.GetString(response));
                     switch ((int)Json["msg"])
                     {

@@ -36,7 +36,7 @@ namespace PanicButton
             }
         }
 
-        private void Register_Click(object sender, EventArgs e)
+        private async void Register_Click(object sender, EventArgs e)
         {
             var nombre_box = FindViewById<EditText>(Resource.Id.nombre);
             var user_box = FindViewById<EditText>(Resource.Id.user);
@@ -64,7 +64,7 @@ namespace PanicButton
 
                 using (var webClient = new WebClient())
                 {
-                    var response = webClient.UploadValues(Sessions.host + "/register", "POST", data);
+                    var response = await webClient.UploadValuesTaskAsync(Sessions.host + "/register", "POST", data);
                     string responseInString = Encoding.UTF8.GetString(response);
 
                     if (!string.IsNullOrEmpty(responseInString))

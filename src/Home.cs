@@ -43,7 +43,7 @@ namespace PanicButton
             file_name.Text = "Archivo adjunto: " + Sessions.myfile;
         }
 
-        private void Panic_Click(object sender, EventArgs e)
+        private async void Panic_Click(object sender, EventArgs e)
         {
             try
             {
@@ -58,12 +58,12 @@ namespace PanicButton
                     byte[] response;
                     if (string.IsNullOrEmpty(Sessions.path))
                     {
-                        response = webClient.UploadValues(Sessions.host + "/panic", "POST", data);
+                        response = await webClient.UploadValuesTaskAsync(Sessions.host + "/panic", "POST", data);
                     }
                     else
                     {
                         webClient.QueryString = data;
-                        response = webClient.UploadFile(Sessions.host + "/panic", "POST", Sessions.path);
+                        response = await webClient.UploadFileTaskAsync(Sessions.host + "/panic", "POST", Sessions.path);
                     }
 
                     JObject Json = JObject.Parse(Encoding.UTF8.GetString(response));

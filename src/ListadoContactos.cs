@@ -34,7 +34,7 @@ namespace PanicButton
 
         private List<List_Contact> mis_contactos = new List<List_Contact>();
 
-        private void Show_Contacts(LayoutInflater inflater, ViewGroup container, int id_usr)
+        private async void Show_Contacts(LayoutInflater inflater, ViewGroup container, int id_usr)
         {
             view = inflater.Inflate(Resource.Layout.mispanic, container, false);
             lista_contactos = view.FindViewById<ListView>(Resource.Id.lvContacto);
@@ -45,7 +45,7 @@ namespace PanicButton
             {
                 using (WebClient wc = new WebClient())
                 {
-                    result = wc.DownloadString(new System.Uri(url));
+                    result = await wc.DownloadStringTaskAsync(new System.Uri(url));
                     if (!string.IsNullOrEmpty(result))
                     {
                         String[] words = result.Split('\n');
@@ -108,7 +108,7 @@ namespace PanicButton
             Android.App.Dialog dialog = mydialog.Create();
             dialog.Show();
         }
-        void Delete_Contact(int id_cont)
+        async void Delete_Contact(int id_cont)
         {
             try
             {
@@ -117,7 +117,7 @@ namespace PanicButton
                     contacto_delete<int, string> data_to = new contacto_delete<int, string>(id_cont, Sessions.host_pass);
                     string json = JsonConvert.SerializeObject(data_to);
                     wc.Headers.Add(HttpRequestHeader.ContentType, "application/json");
-                    string result = wc.UploadString(Sessions.host + "/delete_contact", "DELETE", json);
+                    string result = await wc.UploadStringTaskAsync(Sessions.host + "/delete_contact", "DELETE", json);
 
                     JObject json_return = JObject.Parse(result);
                     if (!string.IsNullOrEmpty(result))

@@ -106,7 +106,7 @@ namespace PanicButton
             }
         }
 
-        private void Login_Click(object sender, EventArgs e)
+        private async void Login_Click(object sender, EventArgs e)
         {
             var user_box= FindViewById<EditText>(Resource.Id.user);
             var password_box = FindViewById<EditText>(Resource.Id.password);
@@ -142,7 +142,7 @@ namespace PanicButton
 
                 using (var webClient = new WebClient())
                 {
-                    var response = webClient.UploadValues(Sessions.host + "/login", "POST", data2);
+                    var response = await webClient.UploadValuesTaskAsync(Sessions.host + "/login", "POST", data2);
                     string responseInString = Encoding.UTF8.GetString(response);
 
                     if (!string.IsNullOrEmpty(responseInString))
@@ -199,7 +199,7 @@ namespace PanicButton
 
                 {
 
-                    file.WriteLineAsync(content);
+                    file.WriteLine(content);
                 }
             }
             catch (Exception e)

@@ -59,8 +59,8 @@ namespace PanicButton
                     var extension = fileInfo.Extension;
 
 
-                    string[] allowed_extensions = { ".jpg", ".jpeg", ".png",".gif",".bmp",".webp", ".avif", ".heic", ".heif",".mp4", ".mp3", ".m4a", ".ogg", ".3gp", ".acc", ".amr", ".flac" };
-                    var extension_ok = Array.Find(allowed_extensions, element => element.EndsWith(extension.ToLower(), StringComparison.Ordinal)); // Buscamos la extensión dentro de las permitidas
+                    string[] allowed_extensions = { ".jpg", ".jpeg", ".png",".gif",".bmp",".webp", ".avif", ".heic", ".heif",".mp4", ".mp3", ".m4a", ".ogg", ".3gp", ".aac", ".amr", ".flac" };
+                    var extension_ok = Array.Find(allowed_extensions, element => element.Equals(extension.ToLower(), StringComparison.Ordinal)); // Buscamos la extensión dentro de las permitidas
 
                     var file_weight = new System.IO.FileInfo(path);
                     long file_weight_in_mb = file_weight.Length >> 20;

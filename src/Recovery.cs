@@ -46,7 +46,7 @@ namespace PanicButton
             }
         }
 
-        private void Recovery_Click(object sender, EventArgs e)
+        private async void Recovery_Click(object sender, EventArgs e)
         {
             var phone_login= FindViewById<EditText>(Resource.Id.phone_login_edittext);
             var error_box = FindViewById<TextView>(Resource.Id.recovery_error_textview);
@@ -66,7 +66,7 @@ namespace PanicButton
             {
                 using (var webClient = new WebClient())
                 {
-                    string responseInString = webClient.DownloadString(new Uri(url));
+                    string responseInString = await webClient.DownloadStringTaskAsync(new Uri(url));
 
                     if (!string.IsNullOrEmpty(responseInString))
                     {

@@ -24,7 +24,7 @@ namespace PanicButton
             return view;
         }
 
-        private void Update_Click(object sender, EventArgs e)
+        private async void Update_Click(object sender, EventArgs e)
         {
             var nombre_box = view.FindViewById<EditText>(Resource.Id.nombre);
             var telefono_box = view.FindViewById<EditText>(Resource.Id.telefono);
@@ -53,7 +53,7 @@ namespace PanicButton
 
                 using (var webClient = new WebClient())
                 {
-                    var response = webClient.UploadValues(Sessions.host + "/update_user", "POST", data);
+                    var response = await webClient.UploadValuesTaskAsync(Sessions.host + "/update_user", "POST", data);
                     JObject Json = JObject.Parse(Encoding.UTF8.GetString(response));
                     switch ((int)Json["msg"])
                     {

@@ -99,7 +99,11 @@ public class Jobs
         string dni = NewUser();
         Run("tap new_password");
         Assert.Contains("Ingrese un teléfono válido", Run("type phone_login_edittext 12ab", "tap recovery_next_button"));
-        Assert.Contains("no coincide con ningún usuario", Run("type phone_login_edittext 1199999999", "tap recovery_next_button"));
+        Run("type phone_login_edittext 1199999999");
+        Host.Activities.Last().FindViewById<Android.Views.View>(Host.Id("recovery_next_button")).PerformClick();
+        Assert.DoesNotContain("no coincide", Phone.Screen());
+        Host.Run();
+        Assert.Contains("no coincide con ningún usuario", Phone.Screen());
         Assert.Contains("Nueva contraseña enviada a su teléfono", Run("type phone_login_edittext 11" + dni, "tap recovery_next_button"));
         Assert.Contains("DNI o contraseña incorrecta", LogIn(dni));
         Assert.StartsWith("== MainActivity ==", LogIn(dni, Regex.Match(Sms("11" + dni), "es (\\w+)$").Groups[1].Value));
@@ -110,7 +114,9 @@ public class Jobs
     {
         string dni = NewUser();
         Host.Gps = null;
+        Host.Granted.Clear();
         Assert.Contains("Activa la localización en el dispositivo", LogIn(dni));
+        Assert.DoesNotContain("[dialog]", Run("ok"));
         Assert.Contains("para ver el mapa", Run("nav navigation_maps"));
         Host.Gps = (-34.6037, -58.3816);
         LogIn(dni);

@@ -31,7 +31,7 @@ namespace AndroidX.Core.App
             Host.Granted.UnionWith(permissions.Where(Host.Declared));
             var results = permissions.Select(p => ContextCompat.CheckSelfPermission(activity, p)).ToArray();
             Console.WriteLine($"(asked for {string.Join(", ", permissions)}: {string.Join(", ", results)})");
-            Host.MainThread.Enqueue(() =>
+            Host.MainThread.Add(() =>
             {
                 if (Host.Activities.Contains(activity)) activity.OnRequestPermissionsResult(requestCode, permissions, results);
             });

@@ -1,10 +1,12 @@
 // Stand-in for the Android host's side of a device: the activity stack, the main-thread queue, the permissions,
 // the position and picked file that the user gives, and the layouts and menus of Resources/ (ids by the app's Resource).
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Xml.Linq;
 using Android.App;
 using Android.Views;
@@ -15,15 +17,25 @@ namespace Android
     {
         public static readonly List<Activity> Activities = new();
         public static readonly List<Dialog> Dialogs = new();
-        public static readonly Queue<Action> MainThread = new();
+        public static readonly BlockingCollection<Action> MainThread = new();
         public static readonly HashSet<string> Granted = new();
         public static (double Latitude, double Longitude)? Gps;
         public static string Picked;
         static Assembly app;
+        static int busy;
+
+        // The main thread's looper: an await comes back to it, and Run waits until each async operation is done.
+        class Looper : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback d, object state) => MainThread.Add(() => d(state));
+            public override void OperationStarted() => busy++;
+            public override void OperationCompleted() => MainThread.Add(() => busy--);
+        }
 
         public static void Run()
         {
-            while (MainThread.Count > 0) MainThread.Dequeue()();
+            SynchronizationContext.SetSynchronizationContext(new Looper());
+            while (MainThread.Count > 0 || busy > 0) MainThread.Take()();
         }
 
         public static void Launch(Type type)

@@ -48,7 +48,7 @@ namespace Android.Content
     public class Context
     {
         public void StartActivity(Intent intent) => StartActivity(intent.Type);
-        public void StartActivity(Type type) => Host.MainThread.Enqueue(() => Host.Launch(type));
+        public void StartActivity(Type type) => Host.MainThread.Add(() => Host.Launch(type));
     }
 
     public class Intent
