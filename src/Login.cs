@@ -90,7 +90,7 @@ namespace PanicButton
                     using (var streamReader = new System.IO.StreamReader(myfile))
                     {
                         var msg = streamReader.ReadToEnd();
-                        string[] parts = msg.Split(char.Parse(","));
+                        string[] parts = msg.Split(',');
                         user_box.Text = parts[0];
                         password_box.Text = parts[1];
 

@@ -172,7 +172,7 @@ namespace PanicButton
 
         private void Request_Permission()
         {
-            ActivityCompat.RequestPermissions(this, new System.String[] { Android.Manifest.Permission.AccessFineLocation, Android.Manifest.Permission.AccessCoarseLocation, Android.Manifest.Permission.AccessNetworkState }, int.Parse("1"));
+            ActivityCompat.RequestPermissions(this, new System.String[] { Android.Manifest.Permission.AccessFineLocation, Android.Manifest.Permission.AccessCoarseLocation, Android.Manifest.Permission.AccessNetworkState }, 1);
         }
 
         [Obsolete]

@@ -25,12 +25,12 @@ namespace PanicButton
 
             if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.WriteExternalStorage) != Android.Content.PM.Permission.Granted)
             {
-                ActivityCompat.RequestPermissions(this, new System.String[] { Android.Manifest.Permission.WriteExternalStorage }, int.Parse("0"));
+                ActivityCompat.RequestPermissions(this, new System.String[] { Android.Manifest.Permission.WriteExternalStorage }, 0);
             }
 
             if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.ReadExternalStorage) != Android.Content.PM.Permission.Granted)
             {
-                ActivityCompat.RequestPermissions(this, new System.String[] { Android.Manifest.Permission.ReadExternalStorage }, int.Parse("0"));
+                ActivityCompat.RequestPermissions(this, new System.String[] { Android.Manifest.Permission.ReadExternalStorage }, 0);
             }
 
             this.PickAndShow();
