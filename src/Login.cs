@@ -137,12 +137,10 @@ namespace PanicButton
                 data.Add("dni", Functions.Sanitize(user_box.Text));
                 data.Add("password", Functions.Sanitize(password_box.Text));
 
-                var data2 = data;
-
 
                 using (var webClient = new WebClient())
                 {
-                    var response = await webClient.UploadValuesTaskAsync(Sessions.host + "/login", "POST", data2);
+                    var response = await webClient.UploadValuesTaskAsync(Sessions.host + "/login", "POST", data);
                     string responseInString = Encoding.UTF8.GetString(response);
 
                     if (!string.IsNullOrEmpty(responseInString))
