@@ -48,13 +48,13 @@ namespace PanicButton
                     result = await wc.DownloadStringTaskAsync(new System.Uri(url));
                     if (!string.IsNullOrEmpty(result))
                     {
-                        String[] words = result.Split('\n');
-                        for (int i = 0; i < words.Length-1; i++)
+                        String[] lines = result.Split('\n');
+                        for (int i = 0; i < lines.Length-1; i++)
                         {
-                            string[] words1 = words[i].Split(',');
-                            string id_contacto = words1[0].Trim();
-                            string nombre = words1[1].Trim();
-                            string tfno = words1[2].Trim();
+                            string[] fields = lines[i].Split(',');
+                            string id_contacto = fields[0].Trim();
+                            string nombre = fields[1].Trim();
+                            string tfno = fields[2].Trim();
                             mis_contactos.Add(new List_Contact() { id_contacto = Convert.ToInt32(id_contacto), nombre = nombre, telefono = tfno });
                         }
 

@@ -183,9 +183,9 @@ namespace PanicButton
 
 
             }
-            catch (Exception errorr)
+            catch (Exception error)
             {
-                Alert_Dialog(errorr.Message);
+                Alert_Dialog(error.Message);
             }
         }
 
